@@ -1,6 +1,6 @@
 namespace FormPlugin_CervicalCancer
 {
-    using LanraZo.Web.FormInput.WebControls;
+    using MediaFuture.Web.FormInput;
     using SecondOpinion;
     using System;
     using System.Web.UI;

@@ -61,7 +61,7 @@ namespace FormPlugin_CervicalCancer
 
             var container = objectContext.MetadataWorkspace
                                 .GetEntityContainer(objectContext.DefaultContainerName,
-                                    System.Data.Metadata.Edm.DataSpace.CSpace);
+                                    System.Data.Entity.Core.Metadata.Edm.DataSpace.CSpace);
 
             // Finds the entity set by CLR type name only; First throws if no set matches.
             string setName = container.BaseEntitySets
@@ -76,7 +76,7 @@ namespace FormPlugin_CervicalCancer
 
             // Attach fails if an entity with the same key is already tracked by this context.
             objectContext.CreateObjectSet<T>().Attach(entity);
-            objectContext.ObjectStateManager.ChangeObjectState(entity, System.Data.EntityState.Deleted);
+            objectContext.ObjectStateManager.ChangeObjectState(entity, System.Data.Entity.EntityState.Deleted);
         }
     }
 }

@@ -17,8 +17,8 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
     using SecondOpinion.RESTApi.v1;
     using SecondOpinion.Dashboard;
     using SecondOpinion.SignalRHubs;
-    using CCRACRequest = FormPlugin_CervicalCancer.RESTApi.Request.CCRAC;
-    using CCRACResponse = FormPlugin_CervicalCancer.RESTApi.Response.CCRAC;
+    using CCRACRequest = FormPlugin_CervicalCancer.RESTApi.CCRACRequest;
+    using CCRACResponse = FormPlugin_CervicalCancer.RESTApi.CCRACResponse;
 
     public class CervicalCancerFormController : ApiController
     {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="SecondOpinion.Global" Language="C#" %>

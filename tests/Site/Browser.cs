@@ -38,6 +38,11 @@ namespace FormPlugin_CervicalCancer.Tests.Site
             return Read(_Client.GetAsync(path).Result);
         }
 
+        public string Delete(string path)
+        {
+            return Read(_Client.DeleteAsync(path).Result);
+        }
+
         /// <summary>
         /// Posts the last page back as a browser would: its hidden and text inputs and its checked
         /// radios, overridden by these name and value pairs.
@@ -75,7 +80,7 @@ namespace FormPlugin_CervicalCancer.Tests.Site
 
         public string Value(string inputID)
         {
-            return Attribute(Regex.Match(Html, "<input[^>]*id=\"" + inputID + "\"[^>]*>").Value, "value");
+            return Attribute(Regex.Match(Html, "<input[^>]*id=\"" + inputID + "\"[^>]*>").Value, "value") ?? "";
         }
 
         private string Read(HttpResponseMessage response)

@@ -50,7 +50,10 @@ namespace FormPlugin_CervicalCancer.Tests.Site
                     try
                     {
                         if (client.GetAsync("signin.aspx").Result.IsSuccessStatusCode)
+                        {
+                            InstallPlugin();
                             return;
+                        }
                     }
                     catch (AggregateException)
                     {
@@ -59,6 +62,16 @@ namespace FormPlugin_CervicalCancer.Tests.Site
                 }
             }
             Assert.Fail("The site did not start:\n" + _ServerOutput);
+        }
+
+        /// <summary>
+        /// As in the host, where the plug-in is in use before these jobs run: a visitor who is not
+        /// signed in installs it, and a signed-in user's visit makes its table.
+        /// </summary>
+        private static void InstallPlugin()
+        {
+            new Browser().Get(Browser.NewForm);
+            Browser.SignedIn("clinician1").Get(Browser.NewForm);
         }
 
         [OneTimeTearDown]

@@ -147,7 +147,7 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
                                 return Request.CreateResponse<CCRACResponse.CervicalCancerFormResponse>(HttpStatusCode.Unauthorized, null);
                             }
                             objResponse = new CCRACResponse.CervicalCancerFormResponse(CervicalCancer);
-                            return Request.CreateResponse<CCRACResponse.CervicalCancerFormResponse>(responseCode, objResponse);
+                            return Request.CreateResponse<CCRACResponse.CervicalCancerFormResponse>(HttpStatusCode.OK, objResponse);
                         }
                     }
 
@@ -355,6 +355,7 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
                             _Log.Info("CervicalCancerFormController RESTAPI POST : Post() : (Creating CervicalCancer)");
                             CervicalCancer = cervi_scope.DbContext.Create<CervicalCancer>();
                             CervicalCancer.DocumentID = document.DocumentID;
+                            CervicalCancer.PostID = CervicalCancerFormRequest.PostID;
                             //Initialise to empty string in case we don't get a value posted from the mobile app
                             CervicalCancer.COLP = "";
                             CervicalCancer.CommentsAndAdditInfo = "";

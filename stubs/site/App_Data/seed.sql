@@ -18,5 +18,5 @@ INSERT INTO Referral (ReferralID, SecondaryID, Summary, Body, Urgency, ClinicLoc
     (1, 'R-1001', 'VIA positive, large lesion', 'Referred for colposcopy.', 2, 'Gaborone Clinic', 1, 0, '2024-01-05 10:00:00', '2024-01-05 10:00:00', 2, 1);
 INSERT INTO ePatientLookup (OMANGID, PatientName, DOB, FacilityNumber) VALUES ('OM-900100', 'Boitumelo K Seretse', '1985-04-12 00:00:00', 'GC-5521');
 INSERT INTO SigRConnection (ConnectionId, DashGroup, User_UserID) VALUES
-    ('conn-wrihc-clinician1', 'tabWRIHC', 2), ('conn-wratm-clinician1', 'tabWRATM', 2), ('conn-ur-clinician1', 'tabUR', 2),
+    ('conn-wrihc-clinician1', 'tabWRIHC', 2), ('conn-wrihc-clinician2', 'tabWRIHC', 3), ('conn-wratm-clinician1', 'tabWRATM', 2), ('conn-ur-clinician1', 'tabUR', 2),
     ('conn-ur-clinician2', 'tabUR', 3), ('conn-ur-specialist', 'tabUR', 4);

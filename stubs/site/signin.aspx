@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="SecondOpinion.SignInPage" %>
+<%-- Stand-in of the host's sign-in: a user name alone signs in (SecondOpinion.SignInPage). --%>
 <!DOCTYPE html>
 <html>
 <head><title>Sign in</title></head>

@@ -93,11 +93,11 @@ namespace FormPlugin_CervicalCancer.Tests.Site
                 "((ObjectType = 'Patient' AND ObjectID = @p0) OR (ObjectType = 'Referral' AND ObjectID = @p1) OR (ObjectType = 'Plugin' AND ReferralID = @p1))",
                 (long)saved["PatientID"], referralID));
 
-            string row = ".addDashRow([\"{0}\",[" + referralID + ",";
-            StringAssert.Contains("Client(conn-wrihc-clinician1)" + string.Format(row, "tabWRIHC"), Log());
-            StringAssert.Contains("Client(conn-ur-clinician1)" + string.Format(row, "tabUR"), Log());
+            string log = Log(), row = ".addDashRow([\"{0}\",[" + referralID + ",";
+            StringAssert.Contains("Client(conn-wrihc-clinician1)" + string.Format(row, "tabWRIHC"), log);
+            StringAssert.Contains("Client(conn-ur-clinician1)" + string.Format(row, "tabUR"), log);
             foreach (var notPushed in new[] { "conn-wrihc-clinician2|tabWRIHC", "conn-wratm-clinician1|tabWRATM", "conn-ur-clinician2|tabUR", "conn-ur-specialist|tabUR" })
-                StringAssert.DoesNotContain("Client(" + notPushed.Split('|')[0] + ")" + string.Format(row, notPushed.Split('|')[1]), Log());
+                StringAssert.DoesNotContain("Client(" + notPushed.Split('|')[0] + ")" + string.Format(row, notPushed.Split('|')[1]), log);
 
             for (int wait = 0; wait < 50 && !Log().Contains("Notification ReferralReady for " + referralID + "\n"); wait++)
                 Thread.Sleep(100);

@@ -102,7 +102,7 @@ namespace FormPlugin_CervicalCancer
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (CurrentUserID > 0 || Request["webview"] != null)
+            if (CurrentUserID > 0)
             {
                 ScriptManager1.Scripts.Add(new ScriptReference(ResolveUrl("~/scripts/common.js?v=" + Version)));
                 ScriptManager1.Scripts.Add(new ScriptReference(ResolveUrl("~/scripts/soform.js?v=" + Version)));
@@ -535,9 +535,9 @@ namespace FormPlugin_CervicalCancer
         private void LoadControls(CervicalCancer cervicalCancer, string referralID)
         {
             txtCommentsAdditionalInfo.Text = cervicalCancer.CommentsAndAdditInfo;
-            lblCommentsandAdditional.Text = cervicalCancer.CommentsAndAdditInfo;
+            lblCommentsandAdditional.Text = Server.HtmlEncode(cervicalCancer.CommentsAndAdditInfo);
 
-            lblCOLP.Text = cervicalCancer.COLP;
+            lblCOLP.Text = Server.HtmlEncode(cervicalCancer.COLP);
             if (rbCOLPADENOCARCINOMA.Text == cervicalCancer.COLP) { rbCOLPADENOCARCINOMA.Checked = true; }
             if(rbCOLPAGC.Text == cervicalCancer.COLP) { rbCOLPAGC.Checked = true; }
             if (rbCOLPAGCFN.Text == cervicalCancer.COLP) { rbCOLPAGCFN.Checked = true; }
@@ -562,12 +562,12 @@ namespace FormPlugin_CervicalCancer
             if (rbCOLPVIAPos.Text == cervicalCancer.COLP) { rbCOLPVIAPos.Checked = true; }
             if (rbCOLPVIAUncertain.Text == cervicalCancer.COLP) { rbCOLPVIAUncertain.Checked = true; }
 
-            lblGravida.Text = cervicalCancer.Gravida;
-            lblPara.Text = cervicalCancer.Para;
+            lblGravida.Text = Server.HtmlEncode(cervicalCancer.Gravida);
+            lblPara.Text = Server.HtmlEncode(cervicalCancer.Para);
             txtGravida.Text = cervicalCancer.Gravida;
             txtPara.Text = cervicalCancer.Para;
 
-            lblHIVStatus.Text = cervicalCancer.HIVStatus;
+            lblHIVStatus.Text = Server.HtmlEncode(cervicalCancer.HIVStatus);
 
             if (rbPHHIVPos.Text == cervicalCancer.HIVStatus)
             {
@@ -588,7 +588,7 @@ namespace FormPlugin_CervicalCancer
                 rbPHHIVUnk.Checked = true;
             }
 
-            lblOnHAART.Text = cervicalCancer.OnHAART;
+            lblOnHAART.Text = Server.HtmlEncode(cervicalCancer.OnHAART);
 
             if (rbPHHIVHAARTYes.Text == cervicalCancer.OnHAART)
             {
@@ -601,7 +601,7 @@ namespace FormPlugin_CervicalCancer
                 rbPHHIVHAARTNo.Checked = true;
             }
 
-            lblReason.Text = cervicalCancer.Reason;
+            lblReason.Text = Server.HtmlEncode(cervicalCancer.Reason);
             if (rbReasonLesion.Text == cervicalCancer.Reason) { rbReasonLesion.Checked = true; }
             if (cervicalCancer.Reason.Contains(rbReasonOther.Text))
             {
@@ -615,7 +615,7 @@ namespace FormPlugin_CervicalCancer
             if (rbReasonSuspicious.Text == cervicalCancer.Reason) { rbReasonSuspicious.Checked = true; }
             if (rbReasonUncertAssess.Text == cervicalCancer.Reason) { rbReasonUncertAssess.Checked = true; }
 
-            lblVisitType.Text = cervicalCancer.VisitType;
+            lblVisitType.Text = Server.HtmlEncode(cervicalCancer.VisitType);
             if (rbVisitTypeInitial.Text == cervicalCancer.VisitType) { rbVisitTypeInitial.Checked = true; }
             if (rbVisitTypeNoTreatment.Text == cervicalCancer.VisitType) { rbVisitTypeNoTreatment.Checked = true; }
             if (cervicalCancer.VisitType.Contains(rbVisitTypeOther.Text))
@@ -632,7 +632,7 @@ namespace FormPlugin_CervicalCancer
             if (rbVisitTypeUnscheduled.Text == cervicalCancer.VisitType) { rbVisitTypeUnscheduled.Checked = true; }
 
 
-            lblFormType.Text = cervicalCancer.FormType;
+            lblFormType.Text = Server.HtmlEncode(cervicalCancer.FormType);
             if (rbFormTypeNew.Text == cervicalCancer.FormType) { rbFormTypeNew.Checked = true; }
             if (rbFormTypeFollowUp.Text == cervicalCancer.FormType) { rbFormTypeFollowUp.Checked = true; }
 

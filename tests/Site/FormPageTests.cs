@@ -10,7 +10,7 @@ namespace FormPlugin_CervicalCancer.Tests.Site
         {
             "FormType", "rbFormTypeNew", "VisitType", "rbVisitTypeOther", "txtVisitTypeOther", "Referred twice",
             "Reason", "rbReasonLesion", "txtGravida", "3", "txtPara", "2", "HIVStatus", "rbPHHIVPos",
-            "OnHAART", "rbPHHIVHAARTYes", "COLP", "rbCOLPHSIL", "txtCommentsAdditionalInfo", "Seen at clinic", "btnSubmit", "Submit"
+            "OnHAART", "rbPHHIVHAARTYes", "COLP", "rbCOLPHSIL", "txtCommentsAdditionalInfo", "Seen at clinic, lesion < 1 cm & friable", "btnSubmit", "Submit"
         };
 
         /// <summary>clinician1 fills in a new form for the seeded referral; returns its document's ID.</summary>
@@ -50,7 +50,7 @@ namespace FormPlugin_CervicalCancer.Tests.Site
             var browser = Browser.SignedIn("clinician1");
             long documentID = SubmitNewForm(browser);
 
-            Assert.AreEqual("Other: Referred twice|Lesion too large for cryotherapy|3|2|Positive|Yes|HSIL|Seen at clinic", Query(
+            Assert.AreEqual("Other: Referred twice|Lesion too large for cryotherapy|3|2|Positive|Yes|HSIL|Seen at clinic, lesion < 1 cm & friable", Query(
                 "SELECT VisitType || '|' || Reason || '|' || Gravida || '|' || Para || '|' || HIVStatus || '|' || OnHAART || '|' || COLP || '|' || CommentsAndAdditInfo " +
                 "FROM CervicalCancer WHERE DocumentID = @p0", documentID));
             Assert.AreEqual(1, Count("SELECT count(*) FROM Document d JOIN DocumentType t ON d.DocumentType_DocumentTypeID = t.DocumentTypeID " +
@@ -70,7 +70,7 @@ namespace FormPlugin_CervicalCancer.Tests.Site
 
             Assert.IsTrue(browser.Shows("pnlRead") && browser.Shows("btnEdit") && !browser.Shows("pnlEdit"));
             Assert.AreEqual("HSIL", browser.Text("lblCOLP"));
-            Assert.AreEqual("Seen at clinic", browser.Text("lblCommentsandAdditional"));
+            Assert.AreEqual("Seen at clinic, lesion < 1 cm & friable", browser.Text("lblCommentsandAdditional"));
             Assert.AreEqual(1, Audits("Open", "Form", documentID));
         }
 
@@ -126,6 +126,11 @@ namespace FormPlugin_CervicalCancer.Tests.Site
             foreach (var hidden in new[] { "btnEdit", "btnNavigate", "btnOpen", "ViewDocumentHeader" })
                 Assert.IsFalse(app.Shows(hidden), hidden);
             Assert.AreEqual(1, Audits("Open", "RESTApi", documentID));
+
+            var stranger = new Browser();
+            stranger.Get(Browser.SavedForm(documentID) + "&webview=1&AuthToken=unknown");
+            Assert.AreEqual(HttpStatusCode.Found, stranger.Response.StatusCode);
+            Assert.IsFalse(stranger.Shows("lblCOLP"));
         }
 
         [Test]

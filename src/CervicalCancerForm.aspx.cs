@@ -155,7 +155,9 @@ namespace FormPlugin_CervicalCancer
             using (UnitOfWorkScope UOW = new UnitOfWorkScope())
             {
 
-                UOW.DbContext.Remove(UOW.DbContext.CervicalCancers.SingleOrDefault(a => a.DocumentID == id));
+                var cervicalCancer = UOW.DbContext.CervicalCancers.SingleOrDefault(a => a.DocumentID == id);
+                if (cervicalCancer != null)
+                    UOW.DbContext.Remove(cervicalCancer);
                 UOW.SaveChanges();
 
             }
@@ -301,9 +303,9 @@ namespace FormPlugin_CervicalCancer
 
 
                 ////Add our P nodes to the database (tables created via higher-level code refactoring)
-                PAssembly P = null;
+                PAssembly P = UOW.DbContext.PAssemblys.FirstOrDefault(p => p.Namespece == "FormPlugin_CervicalCancer");
 
-                if (!UOW.DbContext.PAssemblys.Any(p => p.Namespece == "FormPlugin_CervicalCancer"))
+                if (P == null)
                 {
                     P = new PAssembly();
                     P.DLL = "FormPlugin-CervicalCancer.dll";

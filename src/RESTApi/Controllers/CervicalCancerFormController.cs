@@ -81,6 +81,9 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
         {
             Bus.SessionName = AuthToken;
 
+            if (null == CervicalCancerFormRequest)
+                return Request.CreateResponse<CCRACResponse.CervicalCancerFormResponse>(HttpStatusCode.BadRequest, null);
+
             _Log.Info("CervicalCancerFormController RESTAPI POST : Post() : Params => [ Patient_VisibleID=" + CervicalCancerFormRequest.Patient_VisibleID + ", Patient_DOB=" + CervicalCancerFormRequest.Patient_DOB + " ]");
 
             try

@@ -5,7 +5,6 @@ using MediaFuture.Web.FormInput;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 using System.Linq;
 using System.Data.Entity;
 
@@ -246,7 +245,7 @@ namespace FormPlugin_CervicalCancer
             Bus.AuditEntry(new AuditParams
             {
                 Action = "Open",
-                Source = isWebView() == true ? "RESTApi" : "Form",
+                Source = isWebView() ? "RESTApi" : "Form",
                 CUID = CurrentUserID,
                 CUUsername = CurrentUser.UserName,
                 SiteID = SiteID,
@@ -302,18 +301,18 @@ namespace FormPlugin_CervicalCancer
             {
 
 
-                ////Add our P nodes to the database (tables created via higher-level code refactoring)
-                PAssembly P = UOW.DbContext.PAssemblys.FirstOrDefault(p => p.Namespece == "FormPlugin_CervicalCancer");
+                //Add our PAssembly to the database if not already present
+                PAssembly PluginAssembly = UOW.DbContext.PAssemblys.FirstOrDefault(p => p.Namespece == "FormPlugin_CervicalCancer");
 
-                if (P == null)
+                if (PluginAssembly == null)
                 {
-                    P = new PAssembly();
-                    P.DLL = "FormPlugin-CervicalCancer.dll";
-                    P.Namespece = "FormPlugin_CervicalCancer";
-                    P.DbContextClass = "fpCervicalCancerDbContext";
-                    P.FormClass = "CervicalCancerForm";
+                    PluginAssembly = new PAssembly();
+                    PluginAssembly.DLL = "FormPlugin-CervicalCancer.dll";
+                    PluginAssembly.Namespece = "FormPlugin_CervicalCancer";
+                    PluginAssembly.DbContextClass = "fpCervicalCancerDbContext";
+                    PluginAssembly.FormClass = "CervicalCancerForm";
 
-                    P.Relationships.Add(
+                    PluginAssembly.Relationships.Add(
                         new PRelationship
                         {
                             Table1 = "Document",
@@ -323,7 +322,7 @@ namespace FormPlugin_CervicalCancer
                         }
                      );
 
-                    UOW.DbContext.Add(P);
+                    UOW.DbContext.Add(PluginAssembly);
                     UOW.SaveChanges();
                 }
 
@@ -333,9 +332,7 @@ namespace FormPlugin_CervicalCancer
                 if (dt.Count <= 0)
                 {
                     DocumentType NewDT = new DocumentType();
-
-                    DocumentType ADT = NewDT;
-                    ADT.CreatedDt = NewDT.UpdatedDt = DateTime.Now;
+                    NewDT.CreatedDt = NewDT.UpdatedDt = DateTime.Now;
 
                     NewDT.isPlugin = true;
 
@@ -346,7 +343,7 @@ namespace FormPlugin_CervicalCancer
                     NewDT.ParentIDType = "Referral";
 
 
-                    NewDT.PAssembly = P;
+                    NewDT.PAssembly = PluginAssembly;
 
                     UOW.DbContext.Add(NewDT);
                     UOW.SaveChanges();
@@ -356,13 +353,11 @@ namespace FormPlugin_CervicalCancer
                 // You should consider the methodology you want to build as it will affect how you manage your form
                 if (UOW.DbContext.Specialties.ToList().SingleOrDefault(s => s.Name == "Gynecology") == null)
                 {
-                    Specialty ARS = new Specialty();
+                    Specialty NewSpecialty = new Specialty();
+                    NewSpecialty.CreatedDt = NewSpecialty.UpdatedDt = DateTime.Now;
 
-                    Specialty AARS = ARS;
-                    AARS.CreatedDt = ARS.UpdatedDt = DateTime.Now;
-
-                    ARS.Name = "Gynecology";
-                    UOW.DbContext.Add(ARS);
+                    NewSpecialty.Name = "Gynecology";
+                    UOW.DbContext.Add(NewSpecialty);
                     UOW.SaveChanges();
                 }
             }
@@ -380,8 +375,8 @@ namespace FormPlugin_CervicalCancer
 
             using (UnitOfWorkScope UOW = new UnitOfWorkScope())
             {
-                var acc = UOW.DbContext.CervicalCancers.Where(c => c.DocumentID == DocumentID).FirstOrDefault();
-                LoadControls(acc, referralObjectID);
+                var cervicalCancer = UOW.DbContext.CervicalCancers.Where(c => c.DocumentID == DocumentID).FirstOrDefault();
+                LoadControls(cervicalCancer, referralObjectID);
             }
 
             UpdateControls();
@@ -409,8 +404,8 @@ namespace FormPlugin_CervicalCancer
 
             using (UnitOfWorkScope UOW = new UnitOfWorkScope())
             {
-                var acc = UOW.DbContext.CervicalCancers.Where(c => c.DocumentID == DocumentID).FirstOrDefault();
-                LoadControls(acc, referralObjectID);
+                var cervicalCancer = UOW.DbContext.CervicalCancers.Where(c => c.DocumentID == DocumentID).FirstOrDefault();
+                LoadControls(cervicalCancer, referralObjectID);
             }
             UpdateControls();
         }
@@ -554,7 +549,7 @@ namespace FormPlugin_CervicalCancer
             if (cervicalCancer.COLP != null && cervicalCancer.COLP.Contains(rbCOLPOther.Text))
             {
                 rbCOLPOther.Checked = true;
-                txtCOLPOther.Text = (cervicalCancer.COLP.Length > 6) ? txtCOLPOther.Text = cervicalCancer.COLP.Substring(7) : "";
+                txtCOLPOther.Text = (cervicalCancer.COLP.Length > 6) ? cervicalCancer.COLP.Substring(7) : "";
             }
             else
             {
@@ -608,7 +603,7 @@ namespace FormPlugin_CervicalCancer
             if (cervicalCancer.Reason.Contains(rbReasonOther.Text))
             {
                 rbReasonOther.Checked = true;
-                txtReasonOther.Text = (cervicalCancer.Reason.Length > 6) ? txtReasonOther.Text = cervicalCancer.Reason.Substring(7) : "";
+                txtReasonOther.Text = (cervicalCancer.Reason.Length > 6) ? cervicalCancer.Reason.Substring(7) : "";
             }
             else
             {
@@ -623,7 +618,7 @@ namespace FormPlugin_CervicalCancer
             if (cervicalCancer.VisitType.Contains(rbVisitTypeOther.Text))
             {
                 rbVisitTypeOther.Checked = true;
-                txtVisitTypeOther.Text = (cervicalCancer.VisitType.Length > 6) ? txtVisitTypeOther.Text = cervicalCancer.VisitType.Substring(7) : "";
+                txtVisitTypeOther.Text = (cervicalCancer.VisitType.Length > 6) ? cervicalCancer.VisitType.Substring(7) : "";
             }
             else
             {

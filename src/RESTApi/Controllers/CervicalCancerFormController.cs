@@ -17,8 +17,6 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
     using SecondOpinion.RESTApi.v1;
     using SecondOpinion.Dashboard;
     using SecondOpinion.SignalRHubs;
-    using CCRACRequest = FormPlugin_CervicalCancer.RESTApi.CCRACRequest;
-    using CCRACResponse = FormPlugin_CervicalCancer.RESTApi.CCRACResponse;
 
     public class CervicalCancerFormController : ApiController
     {
@@ -40,7 +38,6 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
 
                 if (null != AuthorizedUser)
                 {
-                    documents = new List<Document>();
                     if (By.ToLower() == "referral")
                         documents = scope.DbContext.Documents.ToList().Where(d => d.Referral.ReferralID == id && d.DocumentType.isPlugin && d.DocumentType.GUID == "cea4d8c1-d294-424b-9cb1-a4bab2146b8e").ToList();
                     else if (By.ToLower() == "author")
@@ -416,8 +413,7 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
                     }
                 }
 
-                var msgreferral = referral;
-                if (null != msgreferral)
+                if (null != referral)
                 {
                     System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
@@ -425,7 +421,7 @@ namespace FormPlugin_CervicalCancer.RESTApi.Controllers
                             var notificationsRequest = new SecondOpinion.ws.utility.NotificationsRequest()
                             {
                                 Type = "ReferralReady",
-                                ObjectID = msgreferral.ReferralID,
+                                ObjectID = referral.ReferralID,
                                 AuthToken = AuthToken
                             };
 

@@ -1,5 +1,3 @@
-using System;
-
 namespace FormPlugin_CervicalCancer
 {
     using System;

@@ -65,7 +65,7 @@ namespace FormPlugin_CervicalCancer.Tests.Site
         }
 
         /// <summary>
-        /// As in the host, where the plug-in is in use before these jobs run: a visitor who is not
+        /// As in the host, where the plug-in is in use before these tests run: a visitor who is not
         /// signed in installs it, and a signed-in user's visit makes its table.
         /// </summary>
         private static void InstallPlugin()
